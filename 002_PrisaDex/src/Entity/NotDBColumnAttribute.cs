@@ -1,0 +1,9 @@
+using System;
+
+namespace PrisaDex.Entity
+{
+    [AttributeUsage(AttributeTargets.Property)]
+    public class NotDBColumnAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace PrisaDex
+{
+    /// <summary>
+    /// Holds no state or behaviour yet.
+    /// </summary>
+    public class WebRtcManage
+    {
+        public WebRtcManage()
+        {
+
+        }
+    }
+}
