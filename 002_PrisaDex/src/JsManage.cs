@@ -1,10 +1,9 @@
+using PrisaDex.Common;
 using PrisaDex.Entity;
-using PrisaDex.Entity.Enum;
+using static PrisaDex.Entity.Enum;
 using PrisaDex.Helper;
 using PrisaDex.Manage;
 using Newtonsoft.Json;
-using SocketClient.Net;
-using SocketClient.Net.Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;

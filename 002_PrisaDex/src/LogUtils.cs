@@ -26,19 +26,19 @@ namespace PrisaDex
         /// Appends one JSON object per line to log/yyyyMMdd/log under the application folder, so
         /// each day gets its own folder.
         /// </summary>
-        public static void SaveLog(string user,string action,string filename,string key,string type,string filepath)
+        public static void SaveLog(string application, string operationtype, string filename, string filekey, string filetype, string externalPath)
         {
             LogInfo logInfo = new LogInfo
             {
                 time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                 realtime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss fff"),
-                user = user,
-                action = action,
+                user = application,
+                action = operationtype,
                 filename = filename,
-                key = key,
+                key = filekey,
                 extension = Path.GetExtension(filename).Trim(new char[]{'.'}),
-                type = type,
-                path = filepath
+                type = filetype,
+                path = externalPath
             };
            
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log", DateTime.Today.ToString("yyyyMMdd"));

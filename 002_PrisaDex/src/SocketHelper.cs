@@ -40,7 +40,7 @@ namespace PrisaDex
             // raised during connection is missed.
             if (this.windowObj.kehu51Socket == null)
             {
-                this.windowObj.kehu51Socket = new Kehu51Socket(Kehu51SocketDevice.kehu51SoftWare);
+                this.windowObj.kehu51Socket = new Kehu51Socket(Kehu51SocketDevice.PrivateServer);
 
                 //收到连接成功触发该事件
                 this.windowObj.kehu51Socket.OnConned += () =>

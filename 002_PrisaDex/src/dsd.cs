@@ -69,7 +69,7 @@ namespace PrisaDex
                     SettingInfo = new SettingInfo();
                     SettingInfo.DataAutoBackList = new List<int> { 39 };
                     SettingInfo.RecyclePath = Constant.RecyclePath;
-                    SettingInfo.AudioPath = Utils.GetSavePath(out _).CallPath;
+                    SettingInfo.AudioPath = MessageManage.GetSavePath(out _).CallPath;
                     // SettingInfo is assigned before this call, so SaveSetting's own GetSetting
                     // calls return the new defaults instead of building them again.
                     SaveSetting();
@@ -211,7 +211,7 @@ namespace PrisaDex
 
         public static string GetAudioPath()
         {
-            string callPath = Utils.GetSavePath(out _).CallPath;
+            string callPath = MessageManage.GetSavePath(out _).CallPath;
             // With no configured audio path, the current call save path is returned. It is looked
             // up again on each call.
             if (string.IsNullOrEmpty(GetSetting().AudioPath))

@@ -1,0 +1,16 @@
+namespace PrisaDex.Common
+{
+    /// <summary>
+    /// 数据表信息
+    /// </summary>
+    public class DataBaseClusters
+    {
+        /// <summary>
+        /// 获取表的主键字段名
+        /// </summary>
+        public static string GetPKFieldName(TableName tableName)
+        {
+            throw new System.NotImplementedException();
+        }
+    }
+}
