@@ -26,6 +26,11 @@ namespace PrisaDex
         public static string DeleteBusinessFile(string clientPath) { throw new NotImplementedException(); }
         public static void SaveLocalDiskPath(UsersInfo usersInfo, string deviceNo, string path, string type, int haveFile) { throw new NotImplementedException(); }
         public static void StartDownLoadCallRecord(UsersInfo usersInfo) { throw new NotImplementedException(); }
+
+        #region 数据备份
+
         public static void StartUpdateHistory(UsersInfo usersInfo) { throw new NotImplementedException(); }
+
+        #endregion
     }
 }
