@@ -404,7 +404,7 @@ namespace norvonix
         {
             foreach (var item in sockets)
             {
-                if (item.socket.Connected)
+                if (item.socket != null && item.socket.Connected)
                 {
                     byte[] msg = Encoding.UTF8.GetBytes(JsonMapper.ToJson(msgInfo));
                     item.socket.Send(msg);

@@ -112,7 +112,7 @@ namespace Gateway.Tests
         }
 
         [Fact]
-        public void MessageReachesOnlyTheClientsOfThatDeviceAndUser()
+        public async Task MessageReachesOnlyTheClientsOfThatDeviceAndUser()
         {
             ConcurrentQueue<Kehu51SocketMsgInfo> sender = Connect(Kehu51SocketDevice.PcClient, 21, out Kehu51Socket client);
             ConcurrentQueue<Kehu51SocketMsgInfo>[] others =
@@ -121,11 +121,17 @@ namespace Gateway.Tests
                 Connect(Kehu51SocketDevice.PrivateServer, 21, out _),
                 Connect(Kehu51SocketDevice.PrivateServer, 22, out _),
             };
-            client.SendMsg("test", "你好", Kehu51SocketDevice.PrivateServer, 21);
-            GatewayProcess.Wait(() => others[0].Count == 1 && others[1].Count == 1);
-            Thread.Sleep(500);
-            Assert.Equal(new[] { 0, 1, 1, 0 }, others.Prepend(sender).Select(q => q.Count));
-            Kehu51SocketMsgInfo msg = others[0].Single();
+            // A WebSocket client of the same device and user must not cost the sender its connection.
+            using ClientWebSocket webSocket = await WebSocketConnect("?userid=21&type=104");
+            await ReceiveText(webSocket);
+            for (int i = 1; i <= 2; i++)
+            {
+                client.SendMsg("test", "你好", Kehu51SocketDevice.PrivateServer, 21);
+                GatewayProcess.Wait(() => others[0].Count == i && others[1].Count == i);
+                Thread.Sleep(500);
+            }
+            Assert.Equal(new[] { 0, 2, 2, 0 }, others.Prepend(sender).Select(q => q.Count));
+            Kehu51SocketMsgInfo msg = others[0].First();
             Assert.Equal((20, 21, "test", "你好"), (msg.fromdevice, msg.fromuserid, msg.msgtype, msg.msg));
         }
 
