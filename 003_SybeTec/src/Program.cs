@@ -17,7 +17,7 @@ namespace SybeTec
 
         /// <summary>
         /// Expects exactly one argument holding the JSON for ParamInfo; a missing argument throws
-        /// and is logged by the catch below, which itself reads args[0] again.
+        /// and is logged by the catch below.
         /// </summary>
         static void Main(string[] args)
         {
@@ -39,7 +39,7 @@ namespace SybeTec
             {
                 // Logs the raw argument with the certPwd value masked, so the password never
                 // reaches the log file.
-                LogUtils.SaveErrorLog(Regex.Replace(args[0], "(\"certPwd\"\\s*:\\s*\")[^\"]*", "$1******", RegexOptions.IgnoreCase));
+                LogUtils.SaveErrorLog(Regex.Replace(args.Length > 0 ? args[0] : string.Empty, "(\"certPwd\"\\s*:\\s*\")[^\"]*", "$1******", RegexOptions.IgnoreCase));
                 LogUtils.SaveErrorLog(ex.ToString());
             }
         }
