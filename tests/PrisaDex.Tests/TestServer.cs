@@ -33,7 +33,7 @@ namespace PrisaDex.Tests
                 Directory.CreateDirectory(Constant.CertPath);
                 File.WriteAllBytes(Path.Combine(Constant.CertPath, certPwd.Replace(".", "-") + ".pfx"), cert.Export(X509ContentType.Pfx, "cids"));
             }
-            new WebServer(certip, new Router(), new PathInfo(), "cids", certPwd);
+            new WebServer(certip, new Router(), MessageManage.GetSavePath(out _), "cids", certPwd);
         }
 
         /// <summary>
