@@ -31,11 +31,11 @@ namespace PrisaDex
                 {
                     if (i + 2000 > bytes.Length)
                     {
-                        reqeust.InputStream.Read(bytes, i, bytes.Length - i);
+                        reqeust.InputStream.ReadExactly(bytes, i, bytes.Length - i);
                     }
                     else
                     {
-                        reqeust.InputStream.Read(bytes, i, 2000);
+                        reqeust.InputStream.ReadExactly(bytes, i, 2000);
                     }
                 }
                 var htmlInfo = JsonConvert.DeserializeObject<ApiRequestInfo>(Encoding.UTF8.GetString(bytes));
