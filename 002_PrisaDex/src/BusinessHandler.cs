@@ -55,12 +55,14 @@ namespace PrisaDex
                     }
                     return Convert.ToBase64String(File.ReadAllBytes(path));
                 case "delete":
-                    if (!File.Exists(path))
                     {
-                        throw new ArgumentException("文件不存在");
+                        string error = MessageManage.DeleteBusinessFile(GetClientPath(root, path));
+                        if (!string.IsNullOrEmpty(error))
+                        {
+                            throw new ArgumentException(error == "nofound" ? "文件不存在" : error);
+                        }
+                        return null;
                     }
-                    File.Delete(path);
-                    return null;
                 default:
                     throw new ArgumentException("未知的操作：" + action);
             }
