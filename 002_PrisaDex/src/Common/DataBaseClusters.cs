@@ -10,7 +10,13 @@ namespace PrisaDex.Common
         /// </summary>
         public static string GetPKFieldName(TableName tableName)
         {
-            throw new System.NotImplementedException();
+            switch (tableName)
+            {
+                case TableName.Customers:
+                    return "CusID";
+                default:
+                    throw new System.NotSupportedException("表" + tableName + "没有主键信息");
+            }
         }
     }
 }
