@@ -1,4 +1,8 @@
+using PrisaDex.Common;
+using PrisaDex.DAO;
 using PrisaDex.Entity;
+using PrisaDex.Helper;
+using MySql.Data.MySqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -440,7 +444,7 @@ namespace PrisaDex
 
         #region 数据备份
 
-        private static readonly System.Threading.AutoResetEvent updateHistoryEvent = new System.Threading.AutoResetEvent(false);
+        private static readonly AutoResetEvent updateHistoryEvent = new AutoResetEvent(false);
         private static UsersInfo updateHistoryUser;
         private static bool isUpdateHistoryStart = false;
 
@@ -457,7 +461,7 @@ namespace PrisaDex
                 return;
             }
             isUpdateHistoryStart = true;
-            System.Threading.Tasks.Task.Factory.StartNew(() =>
+            Task.Factory.StartNew(() =>
             {
                 while (true)
                 {
@@ -474,7 +478,7 @@ namespace PrisaDex
                     }
                     updateHistoryEvent.WaitOne(10800000);
                 }
-            }, System.Threading.Tasks.TaskCreationOptions.LongRunning);
+            }, TaskCreationOptions.LongRunning);
         }
 
         /// <summary>
@@ -486,78 +490,78 @@ namespace PrisaDex
         /// </summary>
         private static void UpdateHistory(UsersInfo usersInfo, int tableID)
         {
-            string tableName = Common.ConType.ToStr((Common.TableName)tableID);
-            string pkFieldName = Common.DataBaseClusters.GetPKFieldName((Common.TableName)tableID);
-            string teamTable = Helper.SqlHelper.GetTableName(tableName, DateTime.Now, true);
-            if (!Helper.SqlHelper.CheckAndCreateTable(usersInfo, teamTable, false, false, out _))
+            string tableName = ConType.ToStr((TableName)tableID);
+            string pkFieldName = DataBaseClusters.GetPKFieldName((TableName)tableID);
+            string teamTable = SqlHelper.GetTableName(tableName, DateTime.Now, true);
+            if (!SqlHelper.CheckAndCreateTable(usersInfo, teamTable, false, false, out _))
             {
                 return;
             }
-            DAO.UpdateDataInfoDAO.Add(tableID);
-            UpdateDataInfo updateDataInfo = DAO.UpdateDataInfoDAO.Get(tableID);
+            UpdateDataInfoDAO.Add(tableID);
+            UpdateDataInfo updateDataInfo = UpdateDataInfoDAO.Get(tableID);
             if (updateDataInfo.GetDataTime == Constant.DefaultTime)
             {
                 //首次备份：记下开始备份的时间，取数据的位置不变
-                DAO.UpdateDataInfoDAO.UpdateGetDataTime(tableID, DateTime.Now);
-                DAO.UpdateDataInfoDAO.UpdateLastTime(tableID, updateDataInfo.LastTime);
+                UpdateDataInfoDAO.UpdateGetDataTime(tableID, DateTime.Now);
+                UpdateDataInfoDAO.UpdateLastTime(tableID, updateDataInfo.LastTime);
             }
             DateTime lastTime = updateDataInfo.LastTime;
             int lastIndexID = updateDataInfo.LastIndexID;
-            var settings = new Newtonsoft.Json.JsonSerializerSettings { DateParseHandling = Newtonsoft.Json.DateParseHandling.None };
+            var settings = new JsonSerializerSettings { DateParseHandling = DateParseHandling.None };
             while (true)
             {
                 string url = string.Format(Constant.Web2API, usersInfo.ServerID) + "/Api/WebRtc/UpdateHistory/GetUpdateData.aspx?uids=" + usersInfo.UserIDSec;
-                string postData = "tableid=" + tableID + "&lasttime=" + System.Net.WebUtility.UrlEncode(lastTime.ToString(Constant.TimeFormat.yyyy_MM_dd_HH_mm_ss_fff)) + "&lastindexid=" + lastIndexID;
-                ResponseUrlInfo resUrlInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<ResponseUrlInfo>(HttpUtils.Post(url, postData, System.Text.Encoding.UTF8), settings);
+                string postData = "tableid=" + tableID + "&lasttime=" + WebUtility.UrlEncode(lastTime.ToString(Constant.TimeFormat.yyyy_MM_dd_HH_mm_ss_fff)) + "&lastindexid=" + lastIndexID;
+                ResponseUrlInfo resUrlInfo = JsonConvert.DeserializeObject<ResponseUrlInfo>(HttpUtils.Post(url, postData, Encoding.UTF8), settings);
                 if (!resUrlInfo.st)
                 {
                     LogUtils.SaveErrorLog(resUrlInfo.errormsg);
                     return;
                 }
-                var rows = (Newtonsoft.Json.Linq.JArray)resUrlInfo.data;
+                var rows = (JArray)resUrlInfo.data;
                 if (rows.Count == 0)
                 {
                     return;
                 }
-                var yearRows = new Dictionary<int, Newtonsoft.Json.Linq.JArray>();
-                var lastRows = new Dictionary<string, Newtonsoft.Json.Linq.JToken>();
+                var yearRows = new Dictionary<int, JArray>();
+                var lastRows = new Dictionary<string, JToken>();
                 foreach (var row in rows)
                 {
-                    int year = Common.ConType.ToDateTime(row["Back_UpdateTime"]).Year;
+                    int year = ConType.ToDateTime(row["Back_UpdateTime"]).Year;
                     if (!yearRows.ContainsKey(year))
                     {
-                        yearRows[year] = new Newtonsoft.Json.Linq.JArray();
+                        yearRows[year] = new JArray();
                     }
                     yearRows[year].Add(row);
-                    lastRows[Common.ConType.ToStr(row[pkFieldName])] = row;
+                    lastRows[ConType.ToStr(row[pkFieldName])] = row;
                 }
                 foreach (var item in yearRows)
                 {
-                    Helper.SqlHelper.CreateDataBase("Renbetor_Team_" + item.Key);
-                    string historyTable = Helper.SqlHelper.GetTableName(tableName, new DateTime(item.Key, 1, 1), false);
-                    if (!Helper.SqlHelper.CheckAndCreateTable(usersInfo, historyTable, false, true, out _))
+                    SqlHelper.CreateDataBase("Renbetor_Team_" + item.Key);
+                    string historyTable = SqlHelper.GetTableName(tableName, new DateTime(item.Key, 1, 1), false);
+                    if (!SqlHelper.CheckAndCreateTable(usersInfo, historyTable, false, true, out _))
                     {
                         return;
                     }
-                    Helper.SqlHelper.InsertBusinessData(historyTable, item.Value);
+                    SqlHelper.InsertBusinessData(historyTable, item.Value);
                 }
-                var updateRows = new Newtonsoft.Json.Linq.JArray();
+                var updateRows = new JArray();
                 foreach (var row in lastRows.Values)
                 {
-                    if (Common.ConType.ToBoolean(row["Back_IsDelete"]))
+                    if (ConType.ToBoolean(row["Back_IsDelete"]))
                     {
-                        Helper.SqlHelper.ExecuteNonQuery($"DELETE FROM {teamTable} WHERE {pkFieldName} = @ID", new[] { new MySql.Data.MySqlClient.MySqlParameter("@ID", Common.ConType.ToStr(row[pkFieldName])) });
+                        SqlHelper.ExecuteNonQuery($"DELETE FROM {teamTable} WHERE {pkFieldName} = @ID", new[] { new MySqlParameter("@ID", ConType.ToStr(row[pkFieldName])) });
                     }
                     else
                     {
                         updateRows.Add(row);
                     }
                 }
-                Helper.SqlHelper.UpdateOrInsertBusinessData(teamTable, pkFieldName, true, updateRows);
-                lastTime = Common.ConType.ToDateTime(rows[rows.Count - 1]["Back_UpdateTime"]);
-                lastIndexID = Common.ConType.ToInt32(rows[rows.Count - 1][pkFieldName]);
-                DAO.UpdateDataInfoDAO.UpdateLastTime(tableID, lastTime);
-                DAO.UpdateDataInfoDAO.UpdateLastIndexID(tableID, lastIndexID);
+                SqlHelper.UpdateOrInsertBusinessData(teamTable, pkFieldName, true, updateRows);
+                lastTime = ConType.ToDateTime(rows[rows.Count - 1]["Back_UpdateTime"]);
+                lastIndexID = ConType.ToInt32(rows[rows.Count - 1][pkFieldName]);
+                UpdateDataInfoDAO.UpdateLastTime(tableID, lastTime);
+                UpdateDataInfoDAO.UpdateLastIndexID(tableID, lastIndexID);
             }
         }
 
