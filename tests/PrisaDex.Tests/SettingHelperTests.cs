@@ -84,10 +84,8 @@ namespace PrisaDex.Tests
         [Fact]
         public void GetSettingFromWeb_TakesOnlyNodeList_AndKeepsLocalOnFailure()
         {
-            SettingInfo local = SettingHelper.GetSetting();
-            local.BusinessFilePath = Path.Combine(dir, "business");
-            SettingHelper.SaveSetting();
-            ClearCache();
+            var local = new SettingInfo { BusinessFilePath = Path.Combine(dir, "business"), DataAutoBackList = new List<int> { 39 } };
+            File.WriteAllText(Constant.SETTING_FIlE, JsonConvert.SerializeObject(local));
 
             var fromWeb = new SettingInfo { BusinessFilePath = "web", DataAutoBackList = new List<int> { 1 } };
             fromWeb.FileSaveNodeList.Add(new FileSaveNodeInfo { Name = "网页节点", Path = Path.Combine(dir, "web") });
@@ -111,6 +109,7 @@ namespace PrisaDex.Tests
         [Fact]
         public void GetRecyclePath_UsesSubfolderByRule()
         {
+            File.WriteAllText(Constant.SETTING_FIlE, JsonConvert.SerializeObject(new SettingInfo()));
             SettingInfo setting = SettingHelper.GetSetting();
             string subfolder = Path.Combine(Constant.RecyclePath, "Kehu51Recycle");
 
