@@ -19,7 +19,7 @@ namespace PrisaDex.Tests
 
         private readonly FakeWebApi web = new FakeWebApi();
         private readonly string dir = Path.Combine(Path.GetTempPath(), "prisadex-setting-" + Guid.NewGuid().ToString("N"));
-        private readonly string oldSettingFile = Constant.SETTING_FIlE, oldLogFile = Constant.LogFile, oldRecyclePath = Constant.RecyclePath, oldWeb2API = Constant.Web2API;
+        private readonly string oldSettingFile = Constant.SETTING_FIlE, oldLogFile = Constant.LogFile, oldRecyclePath = Constant.RecyclePath, oldSavePathFile = Constant.SavePathFile, oldWeb2API = Constant.Web2API;
         private readonly UsersInfo oldUser = Constant.UserInfoData;
 
         public SettingHelperTests()
@@ -28,6 +28,7 @@ namespace PrisaDex.Tests
             Constant.SETTING_FIlE = Path.Combine(dir, "setting.config");
             Constant.LogFile = Path.Combine(dir, "log.dll");
             Constant.RecyclePath = Path.Combine(dir, "Recycle");
+            Constant.SavePathFile = Path.Combine(dir, "SavePath.dll");
             Constant.Web2API = web.Url;
             Constant.UserInfoData = new UsersInfo { ServerID = 3, UserIDSec = "u1" };
             web.On(UpdatePath, _ => "{\"st\":true}");
@@ -40,6 +41,7 @@ namespace PrisaDex.Tests
             Constant.SETTING_FIlE = oldSettingFile;
             Constant.LogFile = oldLogFile;
             Constant.RecyclePath = oldRecyclePath;
+            Constant.SavePathFile = oldSavePathFile;
             Constant.Web2API = oldWeb2API;
             Constant.UserInfoData = oldUser;
             web.Dispose();
@@ -62,6 +64,7 @@ namespace PrisaDex.Tests
             Assert.True(File.Exists(Constant.SETTING_FIlE));
             Assert.Equal(new List<int> { 39 }, setting.DataAutoBackList);
             Assert.Equal(Constant.RecyclePath, setting.RecyclePath);
+            Assert.Equal(MessageManage.GetSavePath(out _).CallPath, setting.AudioPath);
 
             var node = new FileSaveNodeInfo { Name = "节点一", Path = Path.Combine(dir, "node") };
             setting.FileSaveNodeList = new List<FileSaveNodeInfo> { node };
