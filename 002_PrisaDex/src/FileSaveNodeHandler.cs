@@ -231,7 +231,7 @@ namespace PrisaDex
             }
             string rootPath = Path.GetFullPath(root).TrimEnd('\\', '/');
             string fullPath = Path.GetFullPath(Path.Combine(rootPath, path.Replace('\\', Path.DirectorySeparatorChar).TrimStart(Path.DirectorySeparatorChar, '/')));
-            if (!Utils.IsEquals(rootPath, fullPath) && !fullPath.StartsWith(rootPath + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+            if (!Utils.IsEquals(rootPath, fullPath) && !MessageManage.IsUnder(rootPath, fullPath))
             {
                 throw new ArgumentException("路径错误");
             }
