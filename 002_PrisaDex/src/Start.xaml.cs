@@ -1,6 +1,7 @@
 using melmeRex;
 using Microsoft.Web.WebView2.Core;
 using PrisaDex.Entity;
+using System.Threading.Tasks;
 using System.Windows;
 
 namespace PrisaDex
@@ -40,7 +41,8 @@ namespace PrisaDex
             webView.CoreWebView2.AddHostObjectToScript("jsManage", jsManage);
             webView.CoreWebView2.NavigationCompleted += WebView_NavigationCompleted;
             webView.CoreWebView2.Navigate(Constant.LoginUrl);
-            SocketHelper.getInstance(this).iniKehu51Socket();
+            //连接网关可能一直重试，不放在界面线程
+            Task.Factory.StartNew(() => SocketHelper.getInstance(this).iniKehu51Socket(), TaskCreationOptions.LongRunning);
         }
 
         /// <summary>

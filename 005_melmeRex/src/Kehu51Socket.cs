@@ -116,6 +116,8 @@ namespace melmeRex
                 try
                 {
                     int num = this._clientSocket.Receive(this._buffer);
+                    //收到0字节：网关已断开连接
+                    if (num == 0) throw new SocketException((int)SocketError.ConnectionReset);
                     string strMsg = System.Text.Encoding.UTF8.GetString(this._buffer, 0, num);
                     HandleReceiveMsg(strMsg);
                 }

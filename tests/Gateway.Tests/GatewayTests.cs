@@ -98,6 +98,8 @@ namespace Gateway.Tests
             client = new Kehu51Socket(device, userid);
             client.OnConned += conned.Set;
             client.OnReceiveMsg += received.Enqueue;
+            // The gateway stops when the collection ends: the report parks the thread that would reconnect.
+            client.OnError += _ => Thread.Sleep(Timeout.Infinite);
             client.Conn();
             Assert.True(conned.Wait(TimeSpan.FromSeconds(10)), "OnConned");
             return received;
@@ -178,6 +180,32 @@ namespace Gateway.Tests
             byte[] buffer = new byte[256];
             WebSocketReceiveResult result = await socket.ReceiveAsync(buffer, _timeout);
             return Encoding.UTF8.GetString(buffer, 0, result.Count);
+        }
+    }
+
+    public class ReconnectTests
+    {
+        [Fact]
+        public void LostGatewayRaisesOnError_RestartedGatewayIsConnectedAgain()
+        {
+            ManualResetEventSlim conned = new ManualResetEventSlim(), lost = new ManualResetEventSlim();
+            int errors = 0;
+            using (new GatewayProcess())
+            {
+                Kehu51Socket client = new Kehu51Socket(Kehu51SocketDevice.PcClient, 61);
+                client.OnConned += conned.Set;
+                // Only the first loss is reconnected; the report after the test's last gateway stops parks that thread.
+                client.OnError += _ => { if (Interlocked.Increment(ref errors) > 1) Thread.Sleep(Timeout.Infinite); lost.Set(); };
+                client.Conn();
+                Assert.True(conned.Wait(TimeSpan.FromSeconds(10)), "OnConned");
+            }
+            Assert.True(lost.Wait(TimeSpan.FromSeconds(10)), "OnError");
+            conned.Reset();
+            // ReturnError waits 3 to 7 seconds before it reconnects: the gateway is back by then.
+            using (new GatewayProcess())
+            {
+                Assert.True(conned.Wait(TimeSpan.FromSeconds(20)), "OnConned again");
+            }
         }
     }
 
