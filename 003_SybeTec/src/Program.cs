@@ -112,11 +112,11 @@ namespace SybeTec
         /// </summary>
         private static void Install()
         {
+            // start.txt acts as a lock; if it exists another install is taken to be running and
+            // this call exits. Only the run that took the lock releases it in finally.
+            if (!Utils.MySql.InstallStart()) return;
             try
             {
-                // start.txt acts as a lock; if it exists another install is taken to be running
-                // and this call exits, and finally still runs InstallOver.
-                if (!Utils.MySql.InstallStart()) return;
                 // The download is skipped once the mysql folder exists, even if a prior unpack was
                 // incomplete.
                 if (!Directory.Exists(Constant.MySqlInstallPath))
@@ -218,7 +218,7 @@ namespace SybeTec
 
             // Switching to the drive letter first is needed because cd does not change drives in
             // cmd.
-            start.Arguments = $@"/c {AppDomain.CurrentDomain.BaseDirectory.Substring(0, 2)} & cd {AppDomain.CurrentDomain.BaseDirectory}mysql\bin & mysqld --install & net start mysql";
+            start.Arguments = $@"/c {AppDomain.CurrentDomain.BaseDirectory.Substring(0, 2)} & cd {Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mysql", "bin")} & mysqld --install & net start mysql";
 
             Process.Start(start).WaitForExit();
         }

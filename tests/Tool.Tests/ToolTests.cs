@@ -13,7 +13,7 @@ using Xunit;
 namespace Tool.Tests
 {
     /// <summary>
-    /// 运行构建好的 PrisaDex_Tool.exe（mono）与 ObbeRa（dotnet），每次都在自己的临时文件夹里
+    /// 运行构建好的 PrisaDex_Tool.exe 与 ObbeRa.exe（mono），每次都在自己的临时文件夹里
     /// </summary>
     [SupportedOSPlatform("linux")]
     public class ToolTests : IDisposable
@@ -71,11 +71,8 @@ namespace Tool.Tests
             {
                 info.ArgumentList.Add(arg);
             }
-            // The stand-ins come first; folders holding this machine's real mysqld are left out, because
-            // mono drops the backslash of the tool's "/c ... cd ...mysql\bin & mysqld --install" and
-            // mysqld is then looked up on PATH.
-            var path = Environment.GetEnvironmentVariable("PATH").Split(':').Where(p => !File.Exists(Path.Combine(p, "mysqld")));
-            info.Environment["PATH"] = string.Join(":", path.Prepend(Built("stubs")));
+            // The stand-ins come first.
+            info.Environment["PATH"] = Built("stubs") + ":" + Environment.GetEnvironmentVariable("PATH");
             info.Environment["NET_LOG"] = Path.Combine(folder, "net.log");
             using (Process process = Process.Start(info))
             {
@@ -137,13 +134,13 @@ namespace Tool.Tests
             string pwd = "Tmp#" + Guid.NewGuid().ToString("N").Substring(0, 10);
             string bin = Directory.CreateDirectory(Path.Combine(folder, "mysql", "bin")).FullName;
             string data = Directory.CreateDirectory(Path.Combine(folder, "mysql", "data")).FullName;
-            // mysqld stand-in: initializing fills the data folder and tells the temporary password on stderr.
-            Script(Path.Combine(bin, "mysqld"), "[ \"$1\" = --initialize ] || exit 0\necho \"$*\" > ../data/init.log\n"
+            // mysqld stand-in, run from mysql/bin: each call is noted in the data folder; initializing tells the temporary password on stderr.
+            Script(Path.Combine(bin, "mysqld"), "echo \"$*\" >> ../data/init.log\n[ \"$1\" = --initialize ] || exit 0\n"
                 + "echo '2024-01-01T00:00:00.000000Z 6 [Note] [MY-010454] [Server] A temporary password is generated for root@localhost: " + pwd + "' >&2");
             string temp = Path.Combine(folder, "temp");
 
             Assert.Equal(0, Tool(folder, "{\"IsAddMySql\":true}"));
-            Assert.Equal("--initialize --console", File.ReadAllText(Path.Combine(data, "init.log")).Trim());
+            Assert.Equal(new[] { "--initialize --console", "--install" }, File.ReadAllLines(Path.Combine(data, "init.log")));
             Assert.Equal(pwd, File.ReadAllText(Path.Combine(temp, "pwd.txt")));
             string log = File.ReadAllText(Path.Combine(folder, "log.dll"));
             Assert.Contains("A temporary password is generated for root@localhost: ******", log);
@@ -152,12 +149,15 @@ namespace Tool.Tests
             Assert.False(File.Exists(Path.Combine(temp, "start.txt")));
             Assert.Contains("start mysql", File.ReadAllLines(Path.Combine(folder, "net.log")));
 
-            // start.txt marks an install as running: nothing is done.
+            // start.txt marks an install as running: nothing is done, and that install's lock is left to it.
             File.Delete(Path.Combine(temp, "pwd.txt"));
+            File.Delete(Path.Combine(temp, "over.txt"));
             File.Delete(Path.Combine(data, "init.log"));
             File.WriteAllText(Path.Combine(temp, "start.txt"), "");
             Assert.Equal(0, Tool(folder, "{\"IsAddMySql\":true}"));
             Assert.False(File.Exists(Path.Combine(temp, "pwd.txt")));
+            Assert.True(File.Exists(Path.Combine(temp, "start.txt")));
+            Assert.False(File.Exists(Path.Combine(temp, "over.txt")));
         }
 
         [Fact]
@@ -191,7 +191,7 @@ namespace Tool.Tests
             try
             {
                 File.WriteAllLines(ini, new[] { update, target, program, "show" });
-                Assert.Equal(0, Run(app, "dotnet", "ObbeRa.dll"));
+                Assert.Equal(0, Run(app, "mono", "ObbeRa.exe"));
                 Assert.True(old.WaitForExit(5000));
                 Assert.Equal("new", File.ReadAllText(Path.Combine(target, "a.txt")));
                 Assert.False(File.Exists(Path.Combine(target, "ObbeRa.exe")));
@@ -201,7 +201,7 @@ namespace Tool.Tests
                 // Any other number of lines: the file is only deleted.
                 File.WriteAllText(Path.Combine(update, "a.txt"), "newer");
                 File.WriteAllLines(ini, new[] { update, target, program });
-                Assert.Equal(0, Run(app, "dotnet", "ObbeRa.dll"));
+                Assert.Equal(0, Run(app, "mono", "ObbeRa.exe"));
                 Assert.Equal("new", File.ReadAllText(Path.Combine(target, "a.txt")));
                 Assert.False(File.Exists(ini));
             }
