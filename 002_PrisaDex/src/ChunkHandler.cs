@@ -13,10 +13,8 @@ namespace PrisaDex
     /// </summary>
     public class ChunkHandler : IZHandler
     {
-        private PathInfo _pathInfo;
         public ChunkHandler(object param)
         {
-            _pathInfo = param as PathInfo;
         }
         public void HandleRequest(HttpListenerRequest reqeust, HttpListenerResponse response)
         {
@@ -37,7 +35,9 @@ namespace PrisaDex
                 int chunksize = int.Parse(reqeust.QueryString["size"]);
                 byte[] payload = new byte[0];
                 string filepath = Path.Combine(messageInfo.path, messageInfo.filekey.Substring(0, 8), messageInfo.filekey);
-                bool stored = MessageManage.IsUnder(_pathInfo.ImgPath, filepath) || MessageManage.IsUnder(_pathInfo.FilePath, filepath);
+                //保存目录可能已被修改，每次请求都重新读取
+                PathInfo pathInfo = MessageManage.GetSavePath(out _);
+                bool stored = MessageManage.IsUnder(pathInfo.ImgPath, filepath) || MessageManage.IsUnder(pathInfo.FilePath, filepath);
                 if (stored && File.Exists(filepath))
                 {
                     payload = File.ReadAllBytes(filepath).Skip(chunksize * (count - 1) + 10).Take(chunksize).ToArray();

@@ -444,22 +444,16 @@ namespace PrisaDex
 
         #region 数据备份
 
-        private static readonly AutoResetEvent updateHistoryEvent = new AutoResetEvent(false);
-        private static UsersInfo updateHistoryUser;
         private static bool isUpdateHistoryStart = false;
 
         /// <summary>
         /// 开始数据备份（SettingHelper.GetSetting().DataAutoBackList中的表）：后台立即备份一轮，之后每3小时一轮；
-        /// 已开始时再次调用则立即开始新的一轮
+        /// 已开始时再次调用不做处理
         /// </summary>
         public static void StartUpdateHistory(UsersInfo usersInfo)
         {
-            updateHistoryUser = usersInfo;
             if (isUpdateHistoryStart)
-            {
-                updateHistoryEvent.Set();
                 return;
-            }
             isUpdateHistoryStart = true;
             Task.Factory.StartNew(() =>
             {
@@ -469,14 +463,14 @@ namespace PrisaDex
                     {
                         try
                         {
-                            UpdateHistory(updateHistoryUser, tableID);
+                            UpdateHistory(usersInfo, tableID);
                         }
                         catch (Exception ex)
                         {
                             LogUtils.SaveErrorLog(ex.ToString());
                         }
                     }
-                    updateHistoryEvent.WaitOne(10800000);
+                    Thread.Sleep(10800000);
                 }
             }, TaskCreationOptions.LongRunning);
         }

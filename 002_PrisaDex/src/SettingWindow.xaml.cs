@@ -255,6 +255,8 @@ namespace PrisaDex
             // SelectFolder calls ToLower on every node's Path. The new node is not saved here; it
             // is saved by the next handler that reassigns the saved list.
             FileSaveNodeList.Add(new FileSaveNodeInfo() { Name = "", Path = "" });
+            EmptyNode.Visibility = Visibility.Collapsed;
+            FileSaveNodeListBox.Visibility = Visibility.Visible;
         }
 
 
@@ -389,6 +391,8 @@ namespace PrisaDex
                 if (item != null && MessageBox.Show("是否删除当前节点？", "提示", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
                     FileSaveNodeList.Remove(item);
+                    EmptyNode.Visibility = FileSaveNodeList.Count == 0 ? Visibility.Visible : Visibility.Collapsed;
+                    FileSaveNodeListBox.Visibility = FileSaveNodeList.Count == 0 ? Visibility.Collapsed : Visibility.Visible;
                     SettingHelper.GetSetting().FileSaveNodeList = FileSaveNodeList.ToList();
                     SettingHelper.SaveSetting();
                 }

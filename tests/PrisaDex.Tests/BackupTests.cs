@@ -126,14 +126,14 @@ namespace PrisaDex.Tests
             SettingHelper.GetSetting().DataAutoBackList = new List<int> { 39 };
 
             // 网页端的变更记录：按(变更时间, 主键)之后分批返回，每批2行，取完时通知
-            int c1 = 1000000000 + SequenceHelpers.FID(), c2 = 1000000000 + SequenceHelpers.FID(), c3 = 1000000000 + SequenceHelpers.FID();
+            int c1 = new Random().Next(1000000000, 2000000000), c2 = c1 + 1, c3 = c1 + 2;
             string tag = "bk" + c1 + "x";
             var changes = new List<JObject>();
             void Change(int id, string name, DateTime time, int delete) => changes.Add(new JObject
             {
                 ["CusID"] = id, ["CusName"] = tag + name, ["Back_UpdateTime"] = time.ToString("yyyy-MM-dd HH:mm:ss.fff"), ["Back_IsDelete"] = delete
             });
-            var roundDone = new AutoResetEvent(false);
+            var roundDone = new ManualResetEventSlim();
             fake.On("/Api/WebRtc/UpdateHistory/GetUpdateData.aspx", body =>
             {
                 var form = HttpUtility.ParseQueryString(body);
@@ -147,11 +147,6 @@ namespace PrisaDex.Tests
                 }
                 return JsonConvert.SerializeObject(new ResponseUrlInfo { st = true, data = page });
             });
-            void Round()
-            {
-                MessageManage.StartUpdateHistory(User);
-                Assert.True(roundDone.WaitOne(30000));
-            }
             string Team() => string.Join(",", SqlHelper.ReturnDataTable("SELECT CusName FROM Renbetor_Team.Customers WHERE CusID IN (@c1, @c2, @c3) ORDER BY CusID",
                 new[] { new MySqlParameter("@c1", c1), new MySqlParameter("@c2", c2), new MySqlParameter("@c3", c3) }).Rows.Cast<System.Data.DataRow>().Select(x => x[0].ToString().Replace(tag, "")));
             string History(DateTime time) => string.Join(",", SqlHelper.ReturnDataTable("SELECT CusName, Back_IsDelete FROM " + SqlHelper.GetTableName("Customers", time, false) + " WHERE CusName LIKE @tag ORDER BY Back_UpdateTime, CusID",
@@ -161,21 +156,16 @@ namespace PrisaDex.Tests
             Change(c1, "a", t1, 0);
             Change(c2, "b", t1, 0);
             Change(c3, "c", t1, 0);
-            Round();
-            Assert.Equal("a,b,c", Team());
-            Assert.Equal("a0,b0,c0", History(t1));
-            var info = UpdateDataInfoDAO.Get(39);
-            Assert.Equal((t1, c3, DateTime.Today), (info.LastTime, info.LastIndexID, info.GetDataTime.Date));
-
-            // 修改的行增加一个版本，删除的行在历史表中标记、从业务表中删除
+            // 修改的行增加一个版本，删除的行在历史表中标记、从业务表中删除；一轮取完所有批次
             Change(c1, "a2", t2, 0);
             Change(c2, "b", t3, 1);
-            Round();
+            MessageManage.StartUpdateHistory(User);
+            Assert.True(roundDone.Wait(30000));
             Assert.Equal("a2,c", Team());
             Assert.Equal("a0,b0,c0", History(t1));
             Assert.Equal(t2.Year == t3.Year ? "a20,b1" : "a20", History(t2));
-            var info2 = UpdateDataInfoDAO.Get(39);
-            Assert.Equal((t3, c2, info.GetDataTime), (info2.LastTime, info2.LastIndexID, info2.GetDataTime));
+            var info = UpdateDataInfoDAO.Get(39);
+            Assert.Equal((t3, c2, DateTime.Today), (info.LastTime, info.LastIndexID, info.GetDataTime.Date));
 
             (string, int, string) Search(DateTime date, int tableid, int pageSize = 10, int pageIndex = 1)
             {

@@ -88,10 +88,11 @@ namespace PrisaDex.Tests
             var actions = Send(new { messagetype = 15, path = today })["backinfo"].Where(x => (string)x["key"] == key).Select(x => (string)x["action"]);
             Assert.Equal(new[] { "上传", "下载", "查看" }, actions);
 
-            // 跳出保存目录的key：下载与删除都不处理
-            Assert.Equal(string.Empty, server.Post(server.SignedUrl("/webserver"), JsonConvert.SerializeObject(new { messagetype = 4, filekey = "../../../Bind.dll", filetype = "file", path = basePath })));
-            Assert.Equal("nofound", (string)Send(new { messagetype = 21, filekey = "../../Bind.dll", path = basePath })["errormsg"]);
-            Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Bind.dll")));
+            // 跳出保存目录的key（指向本程序的Bind.dll）：下载与删除都不处理
+            string bind = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Bind.dll");
+            Assert.Equal(string.Empty, server.Post(server.SignedUrl("/webserver"), JsonConvert.SerializeObject(new { messagetype = 4, filekey = bind, filetype = "file", path = basePath })));
+            Assert.Equal("nofound", (string)Send(new { messagetype = 21, filekey = bind, path = basePath })["errormsg"]);
+            Assert.True(File.Exists(bind));
 
             Assert.Equal(string.Empty, (string)Send(new { messagetype = 21, filekey = key, path = basePath })["errormsg"]);
             Assert.False(File.Exists(Path.Combine(basePath, key.Substring(0, 8), key)));
@@ -122,6 +123,10 @@ namespace PrisaDex.Tests
                 Assert.True((bool)info["AutoDownLoad"]);
                 Assert.Equal(imgPath, (string)info["ImgPath"]);
                 Assert.True(Directory.Exists(imgPath));
+
+                // /chunk 按当前的保存目录读取：改过的图片目录中的文件
+                string key = MessageManage.SaveFile(Encoding.UTF8.GetBytes("0123"), "m.bin", "img", "tester", MessageManage.GetSavePath(out _), out _);
+                Assert.Equal(Encoding.UTF8.GetBytes("23"), PostBytes(server.SignedUrl("/chunk", "&count=2&size=2"), new { filekey = key, path = imgPath }));
             }
             finally
             {

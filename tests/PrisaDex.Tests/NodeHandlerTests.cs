@@ -125,6 +125,21 @@ namespace PrisaDex.Tests
         }
 
         [Fact]
+        public void FileSaveNode_ListsOnFirstInstall_WithoutSequenceDatabase()
+        {
+            // 首次安装（JsManage.AfterInstall(true)）不调用SqlHelper.CheckDataBase：没有Renbetor_Sequence库，网盘表为空
+            SqlHelper.ExecuteNonQuery("DROP DATABASE IF EXISTS Renbetor_Sequence", null);
+            foreach (string table in new[] { NetDiskDAO.TableName, NetDiskEditHistoryDAO.TableName, NetDiskOperateLogDAO.TableName })
+            {
+                SqlHelper.ExecuteNonQuery("DELETE FROM " + table, null);
+            }
+            Utils.MakeFile(Path.Combine(node.Path, "a.txt"), "first");
+            JObject reply = Call("/filesavenode", "list", new { nodeid = node.ID, path = "" });
+            Assert.True((bool)reply["st"], (string)reply["errormsg"]);
+            Assert.Equal(1, (int)reply["data"].Single()["fid"]);
+        }
+
+        [Fact]
         public void Business_ListUploadDownloadDelete_InACustomerFolder()
         {
             int cusId = new Random().Next(100000000, 999999999);

@@ -3,7 +3,7 @@ using PrisaDex.Common;
 namespace PrisaDex.Helper
 {
     /// <summary>
-    /// 序列号：每种序列在 Renbetor_Sequence 库中有一张自增表，取号即插入一行并返回新ID
+    /// 序列号：每种序列在 Renbetor_Sequence 库中有一张自增表（首次安装时库和表都在第一次取号时建），取号即插入一行并返回新ID
     /// </summary>
     public class SequenceHelpers
     {
@@ -34,7 +34,8 @@ namespace PrisaDex.Helper
         private static int Next(string name)
         {
             string table = "Renbetor_Sequence." + name;
-            string sql = $"CREATE TABLE IF NOT EXISTS {table}(ID int NOT NULL AUTO_INCREMENT PRIMARY KEY);"
+            string sql = "CREATE DATABASE IF NOT EXISTS Renbetor_Sequence;"
+                + $" CREATE TABLE IF NOT EXISTS {table}(ID int NOT NULL AUTO_INCREMENT PRIMARY KEY);"
                 + $" INSERT INTO {table} VALUES(); SELECT LAST_INSERT_ID();";
             return SqlHelper.ReturnResult(sql, null).ToInt32();
         }

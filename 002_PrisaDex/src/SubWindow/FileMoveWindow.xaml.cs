@@ -79,7 +79,11 @@ namespace PrisaDex.SubWindow
         /// </summary>
         private static void MoveFolder(string oldPath, string newPath)
         {
-            // The entries are listed before the new folder is made, so a new folder inside the old one is not moved into itself.
+            //新目录在原目录中时，会被当作原目录的子目录移进它自己，文件随之丢失：不允许
+            if (MessageManage.IsUnder(oldPath, newPath))
+            {
+                throw new ArgumentException("新目录不能在原目录中");
+            }
             string[] files = Directory.GetFiles(oldPath);
             string[] folders = Directory.GetDirectories(oldPath);
             Directory.CreateDirectory(newPath);
