@@ -32,7 +32,14 @@ namespace ObbeRa
                             processesByName[0].CloseMainWindow();
                             // Only the first matching process is closed; killing right after the
                             // close request gives it no grace period.
-                            processesByName[0].Kill();
+                            try
+                            {
+                                processesByName[0].Kill();
+                            }
+                            catch (InvalidOperationException)
+                            {
+                                //关闭请求后进程已退出，不用再结束
+                            }
                         }
 
                         Thread.Sleep(1000);

@@ -187,7 +187,8 @@ namespace Tool.Tests
             Script(program, "touch '" + marker + "'");
             string ini = Path.Combine(app, "update.ini");
             File.Copy("/bin/sleep", Path.Combine(root, "Renbetor_Update"));
-            using Process old = Process.Start(Path.Combine(root, "Renbetor_Update"), "60");
+            // A shell that waits for it reaps it at once, so once it ends on the close request it is gone before the kill.
+            using Process old = Process.Start("/bin/sh", new[] { "-c", "\"$0\" 60 & wait", Path.Combine(root, "Renbetor_Update") });
             try
             {
                 File.WriteAllLines(ini, new[] { update, target, program, "show" });
@@ -209,7 +210,7 @@ namespace Tool.Tests
             {
                 if (!old.HasExited)
                 {
-                    old.Kill();
+                    old.Kill(true);
                 }
             }
         }
