@@ -60,7 +60,7 @@ namespace PrisaDex
                     string tableName = ConType.ToStr((TableName)tableid);
                     string pkFieldName = DataBaseClusters.GetPKFieldName((TableName)tableid);
                     string fieldList = jarr["fieldList"].ToString();
-                    List<string> fieldLists = fieldList.Split(',').ToList();
+                    List<string> fieldLists = fieldList.Split(',').Select(x => x.Trim()).Where(x => Regex.IsMatch(x, "^[A-Za-z0-9_]+$")).ToList();
                     if (!fieldLists.Contains(pkFieldName))
                     {
                         fieldLists.Add(pkFieldName);

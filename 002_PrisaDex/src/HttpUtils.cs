@@ -42,7 +42,7 @@ namespace PrisaDex
 
             HttpWebRequest webReq = (HttpWebRequest)WebRequest.Create(new Uri(postUrl));
             webReq.Method = "POST";
-            webReq.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
+            webReq.ContentType = "application/x-www-form-urlencoded;charset=" + dataEncode.WebName;
 
             // ContentLength must equal the byte count written below, or the request stream rejects
             // the write.

@@ -497,7 +497,6 @@ namespace PrisaDex
             {
                 //首次备份：记下开始备份的时间，取数据的位置不变
                 UpdateDataInfoDAO.UpdateGetDataTime(tableID, DateTime.Now);
-                UpdateDataInfoDAO.UpdateLastTime(tableID, updateDataInfo.LastTime);
             }
             DateTime lastTime = updateDataInfo.LastTime;
             int lastIndexID = updateDataInfo.LastIndexID;

@@ -161,7 +161,7 @@ namespace PrisaDex
 
             #region 关于
             var version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            version = version.Substring(0, version.Length - 2);
+            version = version.Substring(0, version.LastIndexOf('.'));
             VersionText.Text = "v" + version;
 
             #endregion

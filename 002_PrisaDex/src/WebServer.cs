@@ -9,7 +9,6 @@ namespace PrisaDex
     public class WebServer
     {
         private IZRouter _router = null;
-        private IZHandler _handler = null;
         private object _param = null;
         public WebServer(string ip, IZRouter iZRouter, object param, string cids, string certip)
         {
@@ -29,8 +28,8 @@ namespace PrisaDex
             try
             {
                 var listener = ar.AsyncState as HttpListener; //获取原始状态下传过来的数据。
-                var context = listener.EndGetContext(ar); //得到对应的请求上下文。
                 listener.BeginGetContext(OnGetContext, listener); //重新开始监控。
+                var context = listener.EndGetContext(ar); //得到对应的请求上下文。
                 var request = context.Request; //请求。
                 var response = context.Response; //响应。
                 response.Headers.Add("Access-Control-Allow-Origin", "*");
@@ -45,10 +44,15 @@ namespace PrisaDex
                     return;
                 }
                 //获取下文处理程序。
-                _handler = _router.GetHandler(request.Url.AbsolutePath, _param);
-                if (_handler != null)
+                IZHandler handler = _router.GetHandler(request.Url.AbsolutePath, _param);
+                if (handler != null)
                 {
-                    _handler.HandleRequest(request, response);
+                    handler.HandleRequest(request, response);
+                }
+                else
+                {
+                    response.StatusCode = 404;
+                    response.Close();
                 }
             }
             catch (Exception exp)

@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Text;
 
 namespace PrisaDex
@@ -148,7 +149,7 @@ namespace PrisaDex
             try
             {
                 string url = string.Format(Constant.Web2API, Constant.UserInfoData.ServerID) + "/Api/WebRtc/Setting/SaveRecordTimeSetting.aspx?uids=" + Constant.UserInfoData.UserIDSec;
-                string body = "json=" + JsonConvert.SerializeObject(info);
+                string body = "json=" + WebUtility.UrlEncode(JsonConvert.SerializeObject(info));
                 ResponseUrlInfo resulInfo = JsonConvert.DeserializeObject<ResponseUrlInfo>(HttpUtils.Post(url, body, Encoding.UTF8));
                 if (!resulInfo.st)
                 {
@@ -169,7 +170,7 @@ namespace PrisaDex
             // still leaves the settings on disk. A failure reported by the service is only logged.
             Utils.MakeFile(Constant.SETTING_FIlE, JsonConvert.SerializeObject(GetSetting()));
             string url = string.Format(Constant.Web2API, Constant.UserInfoData.ServerID) + "/Api/WebRtc/Setting/UpdateSetting.aspx?uids=" + Constant.UserInfoData.UserIDSec + "&key=" + Utils.GetBindID();
-            string body = "json=" + JsonConvert.SerializeObject(GetSetting());
+            string body = "json=" + WebUtility.UrlEncode(JsonConvert.SerializeObject(GetSetting()));
             ResponseUrlInfo resulInfo = JsonConvert.DeserializeObject<ResponseUrlInfo>(HttpUtils.Post(url, body, Encoding.UTF8));
             if (!resulInfo.st)
             {

@@ -134,8 +134,10 @@ namespace PrisaDex.Tests
                 ["CusID"] = id, ["CusName"] = tag + name, ["Back_UpdateTime"] = time.ToString("yyyy-MM-dd HH:mm:ss.fff"), ["Back_IsDelete"] = delete
             });
             var roundDone = new ManualResetEventSlim();
+            DateTime? storedLastTime = null;
             fake.On("/Api/WebRtc/UpdateHistory/GetUpdateData.aspx", body =>
             {
+                storedLastTime ??= UpdateDataInfoDAO.Get(39).LastTime;
                 var form = HttpUtility.ParseQueryString(body);
                 DateTime lastTime = DateTime.Parse(form["lasttime"]);
                 int lastID = int.Parse(form["lastindexid"]);
@@ -164,6 +166,8 @@ namespace PrisaDex.Tests
             Assert.Equal("a2,c", Team());
             Assert.Equal("a0,b0,c0", History(t1));
             Assert.Equal(t2.Year == t3.Year ? "a20,b1" : "a20", History(t2));
+            // 首次备份记下开始时间，不改动取数据的位置
+            Assert.Equal(Constant.DefaultTime, storedLastTime);
             var info = UpdateDataInfoDAO.Get(39);
             Assert.Equal((t3, c2, DateTime.Today), (info.LastTime, info.LastIndexID, info.GetDataTime.Date));
 
@@ -184,6 +188,26 @@ namespace PrisaDex.Tests
             Assert.Equal(("a2", 2, ""), Search(t3, 39, 1, 2));
             Assert.StartsWith("暂无数据", Search(DateTime.Today.AddDays(-1), 39).Item3);
             Assert.Equal(("", 0, "数据备份功能未开启"), Search(DateTime.Today, 31));
+        }
+
+        [Fact]
+        public void BusinessDataTakesFloatAndDateValues_AndShowTableTakesVarcharKey()
+        {
+            SqlHelper.CreateDataBase("Renbetor_Team");
+            string table = "Renbetor_Team.ValueCheck";
+            SqlHelper.ExecuteNonQuery("DROP TABLE IF EXISTS " + table + ", " + table + "_Show", null);
+            SqlHelper.CreateDataTable(table, new List<TableInfo>
+            {
+                new TableInfo { COLUMN_NAME = "Code", DATA_TYPE = "varchar", CHARACTER_MAXIMUM_LENGTH = 20, IS_NULLABLE = "NO", IS_PK = true },
+                new TableInfo { COLUMN_NAME = "Amount", DATA_TYPE = "decimal", NUMERIC_PRECISION = 10, NUMERIC_SCALE = 2, IS_NULLABLE = "YES" },
+                new TableInfo { COLUMN_NAME = "PayTime", DATA_TYPE = "datetime", IS_NULLABLE = "YES" }
+            }, true, false);
+            Assert.True(SqlHelper.CheckTable(table + "_Show"));
+
+            SqlHelper.InsertBusinessData(table, JArray.Parse("[{\"Code\":\"a\",\"Amount\":1.5,\"PayTime\":\"2024-05-06T07:08:09\"}]"));
+            SqlHelper.UpdateOrInsertBusinessData(table, "Code", false, JArray.Parse("[{\"Code\":\"b\",\"Amount\":2.25,\"PayTime\":\"2024-05-07T07:08:09\"}]"));
+            var rows = SqlHelper.ReturnDataTable("SELECT Code, Amount, PayTime FROM " + table + " ORDER BY Code", null).Rows.Cast<System.Data.DataRow>();
+            Assert.Equal("a 1.50 2024-05-06 07:08:09,b 2.25 2024-05-07 07:08:09", string.Join(",", rows.Select(x => x[0] + " " + x[1] + " " + ((DateTime)x[2]).ToString("yyyy-MM-dd HH:mm:ss"))));
         }
     }
 }

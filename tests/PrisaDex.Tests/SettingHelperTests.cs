@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using Xunit;
 
@@ -81,7 +82,7 @@ namespace PrisaDex.Tests
             var sent = web.Requests.Last(r => r.Path == UpdatePath);
             Assert.Contains("uids=u1", sent.Query);
             Assert.StartsWith("json=", sent.Body);
-            Assert.Equal("节点一", JsonConvert.DeserializeObject<SettingInfo>(sent.Body.Substring(5)).FileSaveNodeList.Single().Name);
+            Assert.Equal("节点一", JsonConvert.DeserializeObject<SettingInfo>(WebUtility.UrlDecode(sent.Body.Substring(5))).FileSaveNodeList.Single().Name);
         }
 
         [Fact]

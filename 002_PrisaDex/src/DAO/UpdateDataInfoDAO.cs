@@ -89,11 +89,8 @@ namespace PrisaDex.DAO
         public static void UpdateGetDataTime(int tableID, DateTime time)
         {
 
-            // This sets both times to the same moment, so LastTime moves forward along with
-            // GetDataTime.
-            string sql = $"UPDATE {TableName} SET LastTime = @LastTime, GetDataTime = @GetDataTime WHERE TableID = @TableID";
+            string sql = $"UPDATE {TableName} SET GetDataTime = @GetDataTime WHERE TableID = @TableID";
             MySqlParameter[] parms = new MySqlParameter[] {
-                new MySqlParameter("@LastTime",time.ToString("yyyy-MM-dd HH:mm:ss.fff")),
                 new MySqlParameter("@GetDataTime",time),
                 new MySqlParameter("@TableID",tableID),
                 };

@@ -103,7 +103,7 @@ namespace PrisaDex.Helper
                 foreach (var item in tableInfos)
                 {
                     string columnName = item.COLUMN_NAME;
-                    string type = item.IS_PK ? item.DATA_TYPE : "text";
+                    string type = item.IS_PK ? GetColumnType(item) : "text";
                     string nullAble = item.IS_PK ? "NOT NULL" : "NULL";
                     stringBuilder.Append("`" + columnName + "` " + type + " " + nullAble + ",");
                 }
@@ -343,7 +343,7 @@ namespace PrisaDex.Helper
                                     command.Parameters.AddWithValue("@" + column, DBNull.Value);
                                     break;
                                 default:
-                                    command.Parameters.AddWithValue("@" + column, token);
+                                    command.Parameters.AddWithValue("@" + column, ((JValue)token).Value);
                                     break;
                             }
                         }
@@ -416,7 +416,7 @@ namespace PrisaDex.Helper
                                     command.Parameters.AddWithValue("@" + column, DBNull.Value);
                                     break;
                                 default:
-                                    command.Parameters.AddWithValue("@" + column, t);
+                                    command.Parameters.AddWithValue("@" + column, ((JValue)t).Value);
                                     break;
                             }
                         }
@@ -440,7 +440,7 @@ namespace PrisaDex.Helper
         /// <summary>
         /// 安装mysql
         /// </summary>
-        public async void Install()
+        public async Task Install()
         {
             await Task.Run(() =>
             {
