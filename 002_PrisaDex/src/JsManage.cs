@@ -226,7 +226,7 @@ namespace PrisaDex
                 }
                 else if (string.IsNullOrEmpty(par.useridsec) || par.userid == 0)
                 {
-                    Bind(par.key, user);
+                    errormsg = Bind(par.key, user);
                 }
                 else
                 {
@@ -349,15 +349,22 @@ namespace PrisaDex
                 }
                 else
                 {
-                    string errormsg=string.Empty;
-                    SqlHelper.CheckDataBase();
-                    SqlHelper.CheckAllTable(Constant.UserInfoData, out errormsg);
-                    if (!string.IsNullOrEmpty(errormsg))
+                    try
                     {
-                        MessageBox.Show(errormsg);
+                        string errormsg=string.Empty;
+                        SqlHelper.CheckDataBase();
+                        SqlHelper.CheckAllTable(Constant.UserInfoData, out errormsg);
+                        if (!string.IsNullOrEmpty(errormsg))
+                        {
+                            MessageBox.Show(errormsg);
+                        }
+                        MessageManage.StartUpdateHistory(Constant.UserInfoData);
+                        StartDeleteFile();
                     }
-                    MessageManage.StartUpdateHistory(Constant.UserInfoData);
-                    StartDeleteFile();
+                    catch (Exception ex)
+                    {
+                        LogUtils.SaveErrorLog(ex.ToString());
+                    }
                 }
             });
 
@@ -591,7 +598,7 @@ namespace PrisaDex
             string filepath = GetStoredFilePath(messageInfo);
             if (filepath != null && File.Exists(filepath))
             {
-                return new FileInfo(filepath).Length;
+                return new FileInfo(filepath).Length - 10;
             }
 
             return 0;

@@ -81,7 +81,15 @@ namespace PrisaDex
 
         public static void GetSettingFromWeb()
         {
-            ResponseUrlInfo resultInfo = JsonConvert.DeserializeObject<ResponseUrlInfo>(HttpUtils.Get(string.Format(Constant.Web2API, Constant.UserInfoData.ServerID) + "/Api/WebRtc/Setting/GetSetting.aspx?uids=" + Constant.UserInfoData.UserIDSec + "&key=" + Utils.GetBindID()));
+            ResponseUrlInfo resultInfo;
+            try
+            {
+                resultInfo = JsonConvert.DeserializeObject<ResponseUrlInfo>(HttpUtils.Get(string.Format(Constant.Web2API, Constant.UserInfoData.ServerID) + "/Api/WebRtc/Setting/GetSetting.aspx?uids=" + Constant.UserInfoData.UserIDSec + "&key=" + Utils.GetBindID()));
+            }
+            catch (Exception ex)
+            {
+                resultInfo = new ResponseUrlInfo { errormsg = ex.ToString() };
+            }
             if (resultInfo.st)
             {
                 // The data field is serialized and read back to turn it into a typed SettingInfo.
@@ -167,14 +175,21 @@ namespace PrisaDex
         public static void SaveSetting()
         {
             // The local file is written before the web update, so a failed or rejected upload
-            // still leaves the settings on disk. A failure reported by the service is only logged.
+            // still leaves the settings on disk. A failure of the web update is only logged.
             Utils.MakeFile(Constant.SETTING_FIlE, JsonConvert.SerializeObject(GetSetting()));
-            string url = string.Format(Constant.Web2API, Constant.UserInfoData.ServerID) + "/Api/WebRtc/Setting/UpdateSetting.aspx?uids=" + Constant.UserInfoData.UserIDSec + "&key=" + Utils.GetBindID();
-            string body = "json=" + WebUtility.UrlEncode(JsonConvert.SerializeObject(GetSetting()));
-            ResponseUrlInfo resulInfo = JsonConvert.DeserializeObject<ResponseUrlInfo>(HttpUtils.Post(url, body, Encoding.UTF8));
-            if (!resulInfo.st)
+            try
             {
-                LogUtils.SaveErrorLog("SaveSetting:" + resulInfo.errormsg);
+                string url = string.Format(Constant.Web2API, Constant.UserInfoData.ServerID) + "/Api/WebRtc/Setting/UpdateSetting.aspx?uids=" + Constant.UserInfoData.UserIDSec + "&key=" + Utils.GetBindID();
+                string body = "json=" + WebUtility.UrlEncode(JsonConvert.SerializeObject(GetSetting()));
+                ResponseUrlInfo resulInfo = JsonConvert.DeserializeObject<ResponseUrlInfo>(HttpUtils.Post(url, body, Encoding.UTF8));
+                if (!resulInfo.st)
+                {
+                    LogUtils.SaveErrorLog("SaveSetting:" + resulInfo.errormsg);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogUtils.SaveErrorLog(ex.ToString());
             }
         }
 

@@ -108,6 +108,15 @@ namespace PrisaDex.Tests
             Assert.Empty(SettingHelper.GetSetting().FileSaveNodeList);
             Assert.Equal(local.BusinessFilePath, SettingHelper.GetSetting().BusinessFilePath);
             Assert.Contains("no setting", File.ReadAllText(Constant.LogFile));
+
+            // 网页端无法访问：仍用本地配置，保存照样写入本地文件
+            ClearCache();
+            Constant.Web2API = "http://127.0.0.1:" + FakeWebApi.FreePort();
+            SettingHelper.GetSettingFromWeb();
+            Assert.Equal(local.BusinessFilePath, SettingHelper.GetSetting().BusinessFilePath);
+            SettingHelper.GetSetting().BusinessFilePath = Path.Combine(dir, "moved");
+            SettingHelper.SaveSetting();
+            Assert.Contains("moved", File.ReadAllText(Constant.SETTING_FIlE));
         }
 
         [Fact]
