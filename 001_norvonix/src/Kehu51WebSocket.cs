@@ -135,10 +135,10 @@ namespace norvonix
                 //关闭连接
                 socket.OnClose = () =>
                 {
-                    SocketInfo item = socketList.Where(m => m.webSocket == socket).FirstOrDefault();
-                    if (item != null)
+                    lock (socketListChangeLock)
                     {
-                        lock (socketListChangeLock)
+                        SocketInfo item = socketList.Where(m => m.webSocket == socket).FirstOrDefault();
+                        if (item != null)
                         {
                             socketList.Remove(item);
                         }
@@ -181,6 +181,8 @@ namespace norvonix
                 Thread t = new Thread(new ParameterizedThreadStart(info =>
                 {
                     SocketInfo socketInfo = info as SocketInfo;
+                    //已收到但还不成一条完整消息的字节，留到下次接收
+                    List<byte> pending = new List<byte>();
                     while (true)
                     {
                         try
@@ -191,9 +193,13 @@ namespace norvonix
                             {
                                 break;
                             }
-                            string msg = Encoding.UTF8.GetString(buffer, 0, result);
+                            pending.AddRange(buffer.Take(result));
 
-                            HandleReceiveMsg(socketInfo, msg);
+                            string msg;
+                            while ((msg = TakeMsg(pending)) != null)
+                            {
+                                HandleReceiveMsg(socketInfo, msg);
+                            }
                         }
                         catch (Exception e)
                         {
@@ -217,10 +223,7 @@ namespace norvonix
 
                 this.SendMsg_Sys(info.id, MsgType.WhoAreYou);//需要连接方标明身份
 
-                if (OnSocketConnSuccess != null)
-                {
-                    OnSocketConnSuccess(socketList);
-                }
+                this.OnSocketConnSuccess_Handle();
             }
         }
 
@@ -235,14 +238,14 @@ namespace norvonix
             if (socketInfo.socket.Connected)
             {
                 socketInfo.socket.Shutdown(SocketShutdown.Both);
-                socketInfo.socket.Close();
             }
+            socketInfo.socket.Close();
 
             //从列表删除
-            SocketInfo item = socketList.Where(m => m.id == socketInfo.id).FirstOrDefault();
-            if (item != null)
+            lock (socketListChangeLock)
             {
-                lock (socketListChangeLock)
+                SocketInfo item = socketList.Where(m => m.id == socketInfo.id).FirstOrDefault();
+                if (item != null)
                 {
                     socketList.Remove(item);
                 }
@@ -394,9 +397,40 @@ namespace norvonix
             else
             {
                 //普通消息
-                List<SocketInfo> todeviceSocketList = socketList.Where(m => m.socketDevice == msgObj.todevice && m.userID == msgObj.touserid).ToList();
+                List<SocketInfo> todeviceSocketList;
+                lock (socketListChangeLock)
+                {
+                    todeviceSocketList = socketList.Where(m => m.socketDevice == msgObj.todevice && m.userID == msgObj.touserid).ToList();
+                }
                 this.SocketSendMsg(todeviceSocketList, msgObj);
             }
+        }
+
+
+        /// <summary>
+        /// 从已收到的字节中取出第一条完整的 JSON 消息（按字符串外的大括号配对），还不完整时返回 null
+        /// </summary>
+        /// <param name="pending"></param>
+        /// <returns></returns>
+        private static string TakeMsg(List<byte> pending)
+        {
+            int depth = 0;
+            bool inString = false, escaped = false;
+            for (int i = 0; i < pending.Count; i++)
+            {
+                byte b = pending[i];
+                if (escaped) escaped = false;
+                else if (inString && b == '\\') escaped = true;
+                else if (b == '"') inString = !inString;
+                else if (!inString && b == '{') depth++;
+                else if (!inString && b == '}' && --depth == 0)
+                {
+                    string msg = Encoding.UTF8.GetString(pending.GetRange(0, i + 1).ToArray());
+                    pending.RemoveRange(0, i + 1);
+                    return msg;
+                }
+            }
+            return null;
         }
 
 
@@ -415,7 +449,11 @@ namespace norvonix
 
         private void SendMsg_Sys(string socketID, MsgType msgType, string msg = "")
         {
-            SocketInfo info = socketList.Where(m => m.socketType == Kehu51SocketType.Socket && m.id == socketID).FirstOrDefault();
+            SocketInfo info;
+            lock (socketListChangeLock)
+            {
+                info = socketList.Where(m => m.socketType == Kehu51SocketType.Socket && m.id == socketID).FirstOrDefault();
+            }
             if (info != null && info.socket.Connected)
             {
                 byte[] msgArray = Encoding.UTF8.GetBytes(JsonMapper.ToJson(new Kehu51SocketMsgInfo

@@ -1,5 +1,6 @@
 using LitJson;
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
 using System.Net.NetworkInformation;
@@ -30,6 +31,12 @@ namespace melmeRex
         private int _socketPort = 15156;
         public Socket _clientSocket;
         private byte[] _buffer;
+
+        /// <summary>
+        /// 当前线程正在 ReturnError 的循环中重连
+        /// </summary>
+        [ThreadStatic]
+        private static bool _reconnecting;
 
         public Kehu51Socket(Kehu51SocketDevice kehu51SocketDevice)
         {
@@ -89,8 +96,8 @@ namespace melmeRex
             // A new socket is made on every call, so reconnects replace the old one instead of
             // reusing it.
             _clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            // Each Receive reads at most 1024 bytes, and each read is parsed as one whole JSON
-            // message.
+            // Each Receive reads at most 1024 bytes; the bytes are gathered until a JSON message is
+            // whole, so one read may hold part of a message or several messages.
             _buffer = new byte[1024];
             var point = new IPEndPoint(IPAddress.Parse(_socketIP), _socketPort);
             try
@@ -99,33 +106,45 @@ namespace melmeRex
             }
             catch (Exception ex)
             {
+                //释放连接失败的socket
+                _clientSocket.Close();
                 ReturnError("连接服务器失败：" + ex.Message);
                 return;
             }
             // Every successful connect starts its own background receive thread, which cannot keep
-            // the process alive.
-            var thread = new Thread(ReceiveMsg);
+            // the process alive. The thread keeps this connection's socket and buffer, so a later
+            // reconnect never hands it another connection's.
+            var socket = _clientSocket;
+            var buffer = _buffer;
+            var thread = new Thread(() => ReceiveMsg(socket, buffer));
             thread.IsBackground = true;
             thread.Start();
         }
 
-        private void ReceiveMsg()
+        private void ReceiveMsg(Socket socket, byte[] buffer)
         {
+            //已收到但还不成一条完整消息的字节，留到下次接收
+            var pending = new List<byte>();
             while (true)
             {
                 try
                 {
-                    int num = this._clientSocket.Receive(this._buffer);
+                    int num = socket.Receive(buffer);
                     //收到0字节：网关已断开连接
                     if (num == 0) throw new SocketException((int)SocketError.ConnectionReset);
-                    string strMsg = System.Text.Encoding.UTF8.GetString(this._buffer, 0, num);
-                    HandleReceiveMsg(strMsg);
+                    pending.AddRange(new ArraySegment<byte>(buffer, 0, num));
+                    string strMsg;
+                    while ((strMsg = TakeMsg(pending)) != null)
+                    {
+                        HandleReceiveMsg(strMsg);
+                    }
                 }
                 catch (Exception ex)
                 {
-                    // Any receive or parse failure ends this thread; ReturnError may then start a
-                    // new connection and thread.
-                    this._clientSocket.Shutdown(SocketShutdown.Both);
+                    // Any receive or parse failure ends this thread and closes its socket (a reset
+                    // one is not shut down); ReturnError may then start a new connection and thread.
+                    if (socket.Connected) socket.Shutdown(SocketShutdown.Both);
+                    socket.Close();
                     ReturnError("接收消息异常：" + ex.Message);
                     break;
                 }
@@ -169,6 +188,32 @@ namespace melmeRex
                     OnReceiveMsg(msgObj);
                 }
             }
+        }
+
+        /// <summary>
+        /// 从已收到的字节中取出第一条完整的 JSON 消息（按字符串外的大括号配对），还不完整时返回 null
+        /// </summary>
+        /// <param name="pending"></param>
+        /// <returns></returns>
+        private static string TakeMsg(List<byte> pending)
+        {
+            int depth = 0;
+            bool inString = false, escaped = false;
+            for (int i = 0; i < pending.Count; i++)
+            {
+                byte b = pending[i];
+                if (escaped) escaped = false;
+                else if (inString && b == '\\') escaped = true;
+                else if (b == '"') inString = !inString;
+                else if (!inString && b == '{') depth++;
+                else if (!inString && b == '}' && --depth == 0)
+                {
+                    string msg = Encoding.UTF8.GetString(pending.GetRange(0, i + 1).ToArray());
+                    pending.RemoveRange(0, i + 1);
+                    return msg;
+                }
+            }
+            return null;
         }
 
         public void SendMsg(string msgType,string msg, Kehu51SocketDevice toKehu51SocketDevice, int toUserID = 0)
@@ -222,7 +267,10 @@ namespace melmeRex
             {
                 OnError(msg);
             }
-            if (!_clientSocket.Connected)
+            //本线程已在下面的循环中重连时，由那个循环再试，不再递归
+            if (_reconnecting) return;
+            _reconnecting = true;
+            while (!_clientSocket.Connected)
             {
                 // Next(3, 8) gives 3 to 7 seconds, so several clients do not all retry at the same
                 // moment.
@@ -233,9 +281,10 @@ namespace melmeRex
                 ///这里需要重新连接网关
                 Thread.Sleep(1000);
                 // Reconnecting here runs on the caller's thread, which is the receive thread when
-                // called from ReceiveMsg.
+                // called from ReceiveMsg; a failed attempt reports through OnError and loops here.
                 Init();
             }
+            _reconnecting = false;
         }
 
         /// <summary>

@@ -138,6 +138,21 @@ namespace Gateway.Tests
         }
 
         [Fact]
+        public async Task LongMessageAndMessagesWrittenTogetherArriveWhole()
+        {
+            ConcurrentQueue<Kehu51SocketMsgInfo> received = Connect(Kehu51SocketDevice.PrivateServer, 71, out _);
+            using TcpClient tcp = new TcpClient(GatewayProcess.Host, 15156);
+            NetworkStream stream = tcp.GetStream();
+            await stream.ReadAtLeastAsync(new byte[1024], 1, true, _timeout);
+            // The identity and two messages in one write; the first message is over 1024 bytes.
+            string text = new string('长', 1000), json = "{\"issysmsg\":false,\"fromdevice\":20,\"fromuserid\":71,\"todevice\":104,\"touserid\":71,\"msgtype\":\"t\",\"msg\":";
+            await stream.WriteAsync(Encoding.UTF8.GetBytes("{\"issysmsg\":true,\"fromdevice\":20,\"fromuserid\":71,\"msgtype\":\"2\"}"
+                + json + "\"" + text + "\"}" + json + "\"{\\\"}\"}"), _timeout);
+            GatewayProcess.Wait(() => received.Count == 2);
+            Assert.Equal(new[] { text, "{\"}" }, received.Select(m => m.msg));
+        }
+
+        [Fact]
         public async Task WebSocketClientWithUserIsWelcomedAndListed_WithoutUserIsClosed()
         {
             int from = _gateway.LineCount;
@@ -212,7 +227,7 @@ namespace Gateway.Tests
     public class NoGatewayTests
     {
         [Fact]
-        public void FailedConnectIsReportedThroughOnError()
+        public void FailedConnectIsReportedThroughOnError_RetriesLoopWithoutDeepeningTheStack()
         {
             // A process named norvonix that does not listen: melmeRex then starts no gateway of its own.
             string dir = Directory.CreateTempSubdirectory().FullName;
@@ -222,12 +237,20 @@ namespace Gateway.Tests
             {
                 Kehu51Socket client = new Kehu51Socket(Kehu51SocketDevice.PcClient, 51);
                 string error = null;
-                ManualResetEventSlim failed = new ManualResetEventSlim();
-                // ReturnError retries forever on the thread that called Conn: the first report parks that thread.
-                client.OnError += msg => { error = msg; failed.Set(); Thread.Sleep(Timeout.Infinite); };
+                int[] depths = new int[3];
+                CountdownEvent failed = new CountdownEvent(3);
+                // ReturnError retries forever on the thread that called Conn (4 to 8 seconds apart): the third report parks that thread.
+                client.OnError += msg =>
+                {
+                    error ??= msg;
+                    depths[3 - failed.CurrentCount] = new StackTrace().FrameCount;
+                    if (failed.Signal()) Thread.Sleep(Timeout.Infinite);
+                };
                 new Thread(client.Conn) { IsBackground = true }.Start();
-                Assert.True(failed.Wait(TimeSpan.FromSeconds(10)));
+                Assert.True(failed.Wait(TimeSpan.FromSeconds(25)));
                 Assert.StartsWith("连接服务器失败：", error);
+                // Every retry reports from the same depth.
+                Assert.Equal(depths[1], depths[2]);
             }
             finally
             {
